@@ -375,6 +375,104 @@ namespace MZFileChecker
             compareWorker.RunWorkerAsync(args);
         }
 
+        /// <summary>
+        /// Runs on the worker thread and reads only e.Argument. An unreadable file throws, so the
+        /// error reaches compareWorker_RunWorkerCompleted instead of a partial result.
+        /// </summary>
+        private void compareWorker_DoWork(object sender, DoWorkEventArgs e)
+        {
+            CompareWorkArgs args = (CompareWorkArgs)e.Argument;
+            Dictionary<string, string> oldFiles = ListFilesByRelativePath(args.OldFolder);
+            Dictionary<string, string> newFiles = ListFilesByRelativePath(args.NewFolder);
+            CompareWorkResult result = new CompareWorkResult();
+
+            foreach (KeyValuePair<string, string> oldFile in oldFiles)
+            {
+                string newFile;
+                if (!newFiles.TryGetValue(oldFile.Key, out newFile))
+                {
+                    result.Missing.Add(oldFile.Key);
+                }
+                else if (HaveSameBytes(oldFile.Value, newFile))
+                {
+                    result.CommonCount++;
+                }
+                else
+                {
+                    result.Modified.Add(oldFile.Key);
+                }
+            }
+
+            foreach (string key in newFiles.Keys)
+            {
+                if (!oldFiles.ContainsKey(key))
+                {
+                    result.Added.Add(key);
+                }
+            }
+
+            e.Result = result;
+        }
+
+        /// <summary>
+        /// Maps every file under the folder, subfolders included, from its relative path with '/'
+        /// separators to its full path. Keys ignore case, as Windows paths do.
+        /// </summary>
+        private static Dictionary<string, string> ListFilesByRelativePath(string folder)
+        {
+            string root = Path.GetFullPath(folder).TrimEnd(
+                Path.DirectorySeparatorChar,
+                Path.AltDirectorySeparatorChar);
+            Dictionary<string, string> files = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (string file in Directory.GetFiles(root, "*", SearchOption.AllDirectories))
+            {
+                files.Add(file.Substring(root.Length + 1).Replace(Path.DirectorySeparatorChar, '/'), file);
+            }
+            return files;
+        }
+
+        /// <summary>
+        /// Files of another size differ. Files of the same size are compared byte by byte, so a
+        /// timestamp alone never makes a file modified.
+        /// </summary>
+        private static bool HaveSameBytes(string oldFile, string newFile)
+        {
+            if (new FileInfo(oldFile).Length != new FileInfo(newFile).Length)
+            {
+                return false;
+            }
+
+            using (FileStream oldStream = File.OpenRead(oldFile))
+            using (FileStream newStream = File.OpenRead(newFile))
+            {
+                byte[] oldBuffer = new byte[65536];
+                byte[] newBuffer = new byte[65536];
+                int count;
+                while ((count = oldStream.Read(oldBuffer, 0, oldBuffer.Length)) > 0)
+                {
+                    int read = 0;
+                    while (read < count)
+                    {
+                        int chunk = newStream.Read(newBuffer, read, count - read);
+                        if (chunk == 0)
+                        {
+                            return false;
+                        }
+                        read += chunk;
+                    }
+
+                    for (int i = 0; i < count; i++)
+                    {
+                        if (oldBuffer[i] != newBuffer[i])
+                        {
+                            return false;
+                        }
+                    }
+                }
+            }
+            return true;
+        }
+
         private void compareWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             progressCompare.MarqueeAnimationSpeed = 0;
@@ -565,6 +663,58 @@ namespace MZFileChecker
             {
                 item.Selected = false;
             }
+        }
+
+        /// <summary>
+        /// Copies the selected missing files from the old folder to the same relative paths under
+        /// the new folder, never overwriting. Rows of added or modified files are skipped. The
+        /// folders are compared again afterwards so counts, list and log no longer show the copied
+        /// files as missing.
+        /// </summary>
+        private void btnCopySelected_Click(object sender, EventArgs e)
+        {
+            List<string> selectedMissing = new List<string>();
+            foreach (ListViewItem item in lstResults.SelectedItems)
+            {
+                if (item.SubItems.Count >= 2 && missingFiles.Contains(item.SubItems[1].Text))
+                {
+                    selectedMissing.Add(item.SubItems[1].Text);
+                }
+            }
+
+            if (selectedMissing.Count == 0)
+            {
+                MessageBox.Show(T("コピーする不足ファイルを選択してください。", "Please select the missing files to copy."), T("コピー", "Copy"), MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return;
+            }
+
+            int copiedCount = 0;
+            StringBuilder errors = new StringBuilder();
+            foreach (string key in selectedMissing)
+            {
+                string relativePath = key.Replace('/', Path.DirectorySeparatorChar);
+                try
+                {
+                    string targetPath = Path.Combine(txtNewFolder.Text, relativePath);
+                    Directory.CreateDirectory(Path.GetDirectoryName(targetPath));
+                    File.Copy(Path.Combine(txtOldFolder.Text, relativePath), targetPath, false);
+                    copiedCount++;
+                }
+                catch (Exception ex)
+                {
+                    errors.AppendLine(key + ": " + ex.Message);
+                }
+            }
+
+            string message = string.Format(T("{0} 件のファイルをコピーしました。", "Copied {0} file(s)."), copiedCount);
+            if (errors.Length > 0)
+            {
+                message += T("\n\nコピーできなかったファイル:\n", "\n\nFiles that could not be copied:\n") + errors.ToString();
+            }
+            MessageBox.Show(message, T("コピー完了", "Copy finished"), MessageBoxButtons.OK,
+                errors.Length > 0 ? MessageBoxIcon.Warning : MessageBoxIcon.Information);
+
+            btnCompare_Click(sender, e);
         }
 
         private void lstResults_DoubleClick(object sender, EventArgs e)
