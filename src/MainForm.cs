@@ -995,14 +995,14 @@ namespace MZFileChecker
             // The drop point arrives in screen coordinates and is converted to client coordinates.
             Point point = this.PointToClient(new Point(e.X, e.Y));
 
-            // The bands follow the designer layout, with the old folder box at Y 55 and the new
-            // folder box at Y 105. Anything lower goes to whichever box's top is nearer, with ties
-            // going to the old folder.
-            if (point.Y < 60)
+            // The bands end at the bottom of each box: above the old folder box's bottom goes to
+            // the old folder, above the new folder box's bottom to the new one. Anything lower goes
+            // to whichever box's top is nearer, with ties going to the old folder.
+            if (point.Y < txtOldFolder.Bottom)
             {
                 txtOldFolder.Text = folder;
             }
-            else if (point.Y < 112)
+            else if (point.Y < txtNewFolder.Bottom)
             {
                 txtNewFolder.Text = folder;
             }
