@@ -60,6 +60,11 @@ namespace MZFileChecker
         /// btnSaveLog_Click check it so a stale or half-built result is never shown or saved.
         /// </summary>
         private bool hasCompareResult = false;
+        /// <summary>
+        /// The folders of the last run, set when it starts. Copy, double-click and the log use
+        /// these, not the text boxes, which the user may have changed since. Null before any run.
+        /// </summary>
+        private CompareWorkArgs comparedFolders = null;
         private long commonCount = 0;
         private bool englishUi = false;
 
@@ -146,8 +151,8 @@ namespace MZFileChecker
 
 
         /// <summary>
-        /// Rewrites every visible text for the current language. It is safe to call repeatedly, and
-        /// counts fall back to 0 while the lists are null.
+        /// Rewrites every visible text for the current language. It is safe to call repeatedly.
+        /// Counts show 0 before the first run and stay "-" while a run goes or after one failed.
         /// </summary>
         private void ApplyLanguage()
         {
@@ -163,6 +168,13 @@ namespace MZFileChecker
             lblAddedCount.Text = string.Format(T("新バージョンで追加されたファイル: {0} 件", "Added in new version: {0}"), addedFiles == null ? 0 : addedFiles.Count);
             lblModifiedCount.Text = string.Format(T("内容が変更されたファイル: {0} 件", "Modified files: {0}"), modifiedFiles == null ? 0 : modifiedFiles.Count);
             lblCommonCount.Text = string.Format(T("同じ内容のファイル: {0} 件", "Unchanged files: {0}"), commonCount);
+            if (!hasCompareResult && comparedFolders != null)
+            {
+                lblMissingCount.Text = T("新バージョンに不足しているファイル: -", "Missing in new version: -");
+                lblAddedCount.Text = T("新バージョンで追加されたファイル: -", "Added in new version: -");
+                lblModifiedCount.Text = T("内容が変更されたファイル: -", "Modified files: -");
+                lblCommonCount.Text = T("同じ内容のファイル: -", "Unchanged files: -");
+            }
             rdoMissing.Text = T("新バージョンに不足しているファイル", "Missing in new version");
             rdoAdded.Text = T("新バージョンで追加されたファイル", "Added in new version");
             rdoModified.Text = T("内容が変更されたファイル", "Modified files");
@@ -347,6 +359,7 @@ namespace MZFileChecker
             CompareWorkArgs args = new CompareWorkArgs();
             args.OldFolder = string.Copy(txtOldFolder.Text);
             args.NewFolder = string.Copy(txtNewFolder.Text);
+            comparedFolders = args;
 
             // Cleared before the run so that a language switch during the compare does not redraw
             // the previous result.
@@ -695,9 +708,9 @@ namespace MZFileChecker
                 string relativePath = key.Replace('/', Path.DirectorySeparatorChar);
                 try
                 {
-                    string targetPath = Path.Combine(txtNewFolder.Text, relativePath);
+                    string targetPath = Path.Combine(comparedFolders.NewFolder, relativePath);
                     Directory.CreateDirectory(Path.GetDirectoryName(targetPath));
-                    File.Copy(Path.Combine(txtOldFolder.Text, relativePath), targetPath, false);
+                    File.Copy(Path.Combine(comparedFolders.OldFolder, relativePath), targetPath, false);
                     copiedCount++;
                 }
                 catch (Exception ex)
@@ -734,7 +747,7 @@ namespace MZFileChecker
             // Missing files exist only in the old folder, so they are opened from there. Added and
             // modified files open from the new folder. Contains is an exact, case-sensitive match
             // against the stored key.
-            string rootPath = missingFiles.Contains(relativePath) ? txtOldFolder.Text : txtNewFolder.Text;
+            string rootPath = missingFiles.Contains(relativePath) ? comparedFolders.OldFolder : comparedFolders.NewFolder;
             // Keys may use '/'. It is turned into '\' so Explorer gets a Windows path.
             string fullPath = Path.Combine(rootPath, relativePath.Replace('/', Path.DirectorySeparatorChar));
 
@@ -788,8 +801,8 @@ namespace MZFileChecker
                 text.AppendLine("============================================================");
                 // This is the save time, not the time the comparison ran.
                 text.AppendLine(T("比較日時: ", "Compared at: ") + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
-                text.AppendLine(T("旧バージョン: ", "Old version: ") + txtOldFolder.Text);
-                text.AppendLine(T("新バージョン: ", "New version: ") + txtNewFolder.Text);
+                text.AppendLine(T("旧バージョン: ", "Old version: ") + comparedFolders.OldFolder);
+                text.AppendLine(T("新バージョン: ", "New version: ") + comparedFolders.NewFolder);
                 text.AppendLine();
                 text.AppendLine(string.Format(T("新バージョンに不足: {0} 件", "Missing in new version: {0}"), missingFiles.Count));
                 text.AppendLine(string.Format(T("新バージョンで追加: {0} 件", "Added in new version: {0}"), addedFiles.Count));
